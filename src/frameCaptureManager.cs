@@ -48,11 +48,12 @@ public class frameCaptureManager : MonoBehaviour {
     }
 
     public void setFrame(captureFrame frameInfo) {
-        // The first frame after startCapture starts the clock; startCapture clears the flag so
-        // each recording starts timing afresh.
+        // The first frame after startCapture starts the clock and the pose polling; startCapture
+        // clears the flag so each recording starts timing afresh.
         if (!isCapture) {
             isCapture = true;
             startTime = Time.time;
+            Invoke("getFrame", captureInterval);
         }
         captureFrames.Add(frameInfo);
         // Offsets are measured from the first frame set after each capture start, so the first

@@ -72,6 +72,7 @@ public class levelManager : MonoBehaviour {
     public gameButton gameButtonSmallJump;
 	public gameButton gameButtonSetFlip;
     public gameButton gameButtonBig;
+    public gameButton firstTrickMainBut;
 
     int localScore;
     public Text textScore;
@@ -219,7 +220,7 @@ public class levelManager : MonoBehaviour {
 	/// Restores the play controls that replayOn hid. The replay button returns only outside the
 	/// tutorial.
 	/// </summary>
-	void stopReplay()
+	public void stopReplay()
 	{
 		if(globalManager.settings.standardControl)
 		{

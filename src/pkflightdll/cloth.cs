@@ -4,7 +4,7 @@ namespace pkflightdll
 {
     public enum clothType
     {
-        small,
+        NONE,
         big
     }
 
@@ -12,7 +12,7 @@ namespace pkflightdll
     public struct cloth
     {
         /// <summary>
-        /// Size class of the outfit item, either small or big.
+        /// Size class of the outfit item, either NONE or big.
         /// </summary>
         public clothType type;
         public Mesh mesh;

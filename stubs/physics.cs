@@ -1,0 +1,227 @@
+// Stand-in for the Unity engine's physics (Rigidbody, colliders, Physics), plain: gravity, forces
+// by ForceMode, drag, constraints, box-shaped contacts with static colliders, triggers and
+// raycasts on collider bounds. Written from the game's calls; not the engine.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+
+	[Flags]
+	public enum RigidbodyConstraints
+	{
+		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
+		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112
+	}
+
+	public class Collision
+	{
+		public Collider collider;
+		public GameObject gameObject { get { return collider.gameObject; } }
+	}
+
+	public class Rigidbody : Component
+	{
+		public float mass = 1, drag, angularDrag = 0.05f, maxAngularVelocity = 7;
+		public bool useGravity = true;
+		public RigidbodyConstraints constraints;
+		public Vector3 velocity, angularVelocity;
+		/// <summary>Diagonal, in the body's own axes; worked out from its colliders when left zero.</summary>
+		public Vector3 inertiaTensor;
+		bool kinematic;
+
+		/// <summary>A kinematic body keeps no velocity.</summary>
+		public bool isKinematic { get { return kinematic; } set { kinematic = value; if (value) Sleep (); } }
+		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+		public void Sleep () { velocity = angularVelocity = Vector3.zero; }
+
+		public void AddForce (Vector3 force, ForceMode mode) {
+			if (!kinematic) velocity += change (force, mode, new Vector3 (mass, mass, mass));
+		}
+
+		public void AddTorque (Vector3 torque, ForceMode mode) {
+			if (kinematic) return;
+			if (inertiaTensor == Vector3.zero) {
+				Vector3 s = Vector3.zero;
+				foreach (Collider c in colliders ()) s = Vector3.Max (s, c.bounds.size);
+				if (s == Vector3.zero) s = Vector3.one;
+				inertiaTensor = new Vector3 (s.y * s.y + s.z * s.z, s.x * s.x + s.z * s.z, s.x * s.x + s.y * s.y) * (mass / 12);
+			}
+			angularVelocity += rotation * change (Quaternion.Inverse (rotation) * torque, mode, inertiaTensor);
+			clampSpin ();
+		}
+
+		static Vector3 change (Vector3 f, ForceMode mode, Vector3 divisor) {
+			if (mode == ForceMode.Force || mode == ForceMode.Impulse) f = new Vector3 (f.x / divisor.x, f.y / divisor.y, f.z / divisor.z);
+			return mode == ForceMode.Force || mode == ForceMode.Acceleration ? f * Time.fixedDeltaTime : f;
+		}
+
+		void clampSpin () {
+			if (angularVelocity.magnitude > maxAngularVelocity) angularVelocity = angularVelocity.normalized * maxAngularVelocity;
+			for (int i = 0; i < 3; i++) {
+				if ((constraints & (RigidbodyConstraints)(2 << i)) != 0) velocity [i] = 0;
+				if ((constraints & (RigidbodyConstraints)(16 << i)) != 0) angularVelocity [i] = 0;
+			}
+		}
+
+		/// <summary>The colliders of this body: its own and its children's that have no body of their own.</summary>
+		internal IEnumerable<Collider> colliders () {
+			return Physics.active ().Where (c => !c.isTrigger && c.attachedRigidbody == this);
+		}
+
+		internal void integrate (float dt, out Vector3 p, out Quaternion r) {
+			if (useGravity) velocity += Physics.gravity * dt;
+			velocity *= Mathf.Clamp01 (1 - drag * dt);
+			angularVelocity *= Mathf.Clamp01 (1 - angularDrag * dt);
+			clampSpin ();
+			p = position + velocity * dt;
+			float angle = angularVelocity.magnitude * dt * Mathf.Rad2Deg;
+			r = angle > 0 ? Quaternion.AngleAxis (angle, angularVelocity) * rotation : rotation;
+		}
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled = true, isTrigger;
+		public Vector3 center;
+		internal virtual Vector3 localSize { get { return Vector3.one; } }
+
+		public Rigidbody attachedRigidbody {
+			get {
+				for (Transform t = transform; t != null; t = t.parent) {
+					Rigidbody b = t.gameObject.GetComponent<Rigidbody> ();
+					if (b) return b;
+				}
+				return null;
+			}
+		}
+
+		/// <summary>The world box around the collider.</summary>
+		public Bounds bounds {
+			get {
+				Quaternion r = transform.rotation;
+				Vector3 e = localSize / 2, ax = r * Vector3.right, ay = r * Vector3.up, az = r * Vector3.forward;
+				Vector3 extents = new Vector3 (
+					Math.Abs (ax.x) * e.x + Math.Abs (ay.x) * e.y + Math.Abs (az.x) * e.z,
+					Math.Abs (ax.y) * e.x + Math.Abs (ay.y) * e.y + Math.Abs (az.y) * e.z,
+					Math.Abs (ax.z) * e.x + Math.Abs (ay.z) * e.y + Math.Abs (az.z) * e.z);
+				return new Bounds (transform.position + r * center, extents * 2);
+			}
+		}
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 size = Vector3.one;
+		internal override Vector3 localSize { get { return size; } }
+	}
+
+	/// <summary>Upright (along its Y axis).</summary>
+	public class CapsuleCollider : Collider
+	{
+		public float radius = 0.5f, height = 2;
+		internal override Vector3 localSize { get { return new Vector3 (radius * 2, Math.Max (height, radius * 2), radius * 2); } }
+	}
+
+	public static class Physics
+	{
+		public static Vector3 gravity = new Vector3 (0, -9.81f, 0);
+		internal static HashSet<KeyValuePair<Component, Collider>> contacts = new HashSet<KeyValuePair<Component, Collider>> ();
+
+		internal static IEnumerable<Collider> active () {
+			return engineHost.objects.Where (o => o.activeInHierarchy).SelectMany (o => o.components.OfType<Collider> ()).Where (c => c.enabled);
+		}
+
+		/// <summary>Casts against collider bounds, triggers included, skipping those the ray starts in.</summary>
+		public static bool Raycast (Ray ray, out RaycastHit hitInfo, float maxDistance) {
+			hitInfo = new RaycastHit { distance = float.PositiveInfinity };
+			foreach (Collider c in active ().ToArray ()) {
+				Bounds b = c.bounds;
+				if (b.Contains (ray.origin)) continue;
+				float near = 0, far = maxDistance;
+				for (int i = 0; i < 3 && near <= far; i++) {
+					if (Math.Abs (ray.direction [i]) < 1e-7f) {
+						if (ray.origin [i] < b.min [i] || ray.origin [i] > b.max [i]) near = far + 1;
+						continue;
+					}
+					float t1 = (b.min [i] - ray.origin [i]) / ray.direction [i], t2 = (b.max [i] - ray.origin [i]) / ray.direction [i];
+					near = Math.Max (near, Math.Min (t1, t2));
+					far = Math.Min (far, Math.Max (t1, t2));
+				}
+				if (near <= far && near < hitInfo.distance)
+					hitInfo = new RaycastHit { collider = c, distance = near, point = ray.origin + ray.direction * near };
+			}
+			return hitInfo.collider != null;
+		}
+
+		/// <summary>How far a must move to leave b, along the shortest axis; false when they only touch.</summary>
+		static bool overlap (Bounds a, Bounds b, out Vector3 push) {
+			push = Vector3.zero;
+			float best = float.PositiveInfinity;
+			for (int i = 0; i < 3; i++) {
+				float up = b.max [i] - a.min [i], down = a.max [i] - b.min [i];
+				if (up <= 1e-4f || down <= 1e-4f) return false;
+				if (up < best) { best = up; push = Vector3.zero; push [i] = up; }
+				if (down < best) { best = down; push = Vector3.zero; push [i] = -down; }
+			}
+			return true;
+		}
+
+		/// <summary>One physics step: moves the dynamic bodies, stops them at static colliders with
+		/// OnCollisionEnter on first contact, and sends trigger enter and exit messages.</summary>
+		internal static void step (float dt) {
+			Collider[] colliders = active ().ToArray ();
+			Rigidbody[] bodies = engineHost.objects.Where (o => o.activeInHierarchy).SelectMany (o => o.components.OfType<Rigidbody> ()).ToArray ();
+			Collider[] solid = colliders.Where (c => !c.isTrigger && c.attachedRigidbody == null).ToArray ();
+			Rigidbody[] moving = bodies.Where (b => !b.isKinematic).OrderBy (b => depth (b.transform)).ToArray ();
+			Vector3[] p = new Vector3[moving.Length];
+			Quaternion[] r = new Quaternion[moving.Length];
+			for (int i = 0; i < moving.Length; i++) moving [i].integrate (dt, out p [i], out r [i]);
+			for (int i = 0; i < moving.Length; i++) { moving [i].position = p [i]; moving [i].rotation = r [i]; }
+
+			HashSet<KeyValuePair<Component, Collider>> now = new HashSet<KeyValuePair<Component, Collider>> ();
+			List<KeyValuePair<Component, Collider>> entered = new List<KeyValuePair<Component, Collider>> ();
+			foreach (Rigidbody body in moving)
+				foreach (Collider own in body.colliders ().ToArray ())
+					foreach (Collider wall in solid) {
+						Vector3 push;
+						if (!overlap (own.bounds, wall.bounds, out push)) continue;
+						body.position += push;
+						Vector3 n = push.normalized;
+						float into = Vector3.Dot (body.velocity, n);
+						if (into < 0) body.velocity -= n * into;
+						body.angularVelocity = Vector3.zero;
+						KeyValuePair<Component, Collider> pair = new KeyValuePair<Component, Collider> (body, wall);
+						if (now.Add (pair) && !contacts.Contains (pair)) entered.Add (pair);
+					}
+			foreach (Rigidbody body in bodies)
+				foreach (Collider own in colliders.Where (c => !c.isTrigger && c.attachedRigidbody == body).ToArray ())
+					foreach (Collider trigger in colliders.Where (c => c.isTrigger && c.attachedRigidbody != body)) {
+						Vector3 push;
+						KeyValuePair<Component, Collider> pair = new KeyValuePair<Component, Collider> (own, trigger);
+						if (overlap (own.bounds, trigger.bounds, out push) && now.Add (pair) && !contacts.Contains (pair)) entered.Add (pair);
+					}
+			foreach (KeyValuePair<Component, Collider> pair in contacts)
+				if (!now.Contains (pair) && pair.Key is Collider && !pair.Key.destroyed && !pair.Value.destroyed && pair.Key.gameObject.activeInHierarchy && pair.Value.gameObject.activeInHierarchy) {
+					Collider own = (Collider)pair.Key;
+					engineHost.send (own.attachedRigidbody.gameObject, "OnTriggerExit", pair.Value);
+					engineHost.send (pair.Value.gameObject, "OnTriggerExit", own);
+				}
+			contacts = now;
+			foreach (KeyValuePair<Component, Collider> pair in entered) {
+				if (pair.Key is Rigidbody) {
+					engineHost.send (pair.Key.gameObject, "OnCollisionEnter", new Collision { collider = pair.Value });
+					continue;
+				}
+				Collider own = (Collider)pair.Key;
+				engineHost.send (own.attachedRigidbody.gameObject, "OnTriggerEnter", pair.Value);
+				engineHost.send (pair.Value.gameObject, "OnTriggerEnter", own);
+			}
+		}
+
+		static int depth (Transform t) { int d = 0; for (; t.parent != null; t = t.parent) d++; return d; }
+	}
+}
