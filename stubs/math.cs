@@ -61,8 +61,6 @@ namespace UnityEngine
 		public override string ToString () { return "(" + Mathf.text (x) + "," + Mathf.text (y) + "," + Mathf.text (z) + ")"; }
 		public static float Dot (Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 		public static Vector3 Cross (Vector3 a, Vector3 b) { return new Vector3 (a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
-		public static Vector3 Scale (Vector3 a, Vector3 b) { return new Vector3 (a.x * b.x, a.y * b.y, a.z * b.z); }
-		public static Vector3 Min (Vector3 a, Vector3 b) { return new Vector3 (Math.Min (a.x, b.x), Math.Min (a.y, b.y), Math.Min (a.z, b.z)); }
 		public static Vector3 Max (Vector3 a, Vector3 b) { return new Vector3 (Math.Max (a.x, b.x), Math.Max (a.y, b.y), Math.Max (a.z, b.z)); }
 
 		/// <summary>Lands exactly on the target once it is within one step.</summary>
@@ -174,7 +172,6 @@ namespace UnityEngine
 		static System.Random generator = new System.Random ();
 		/// <summary>The integer form excludes the upper bound.</summary>
 		public static int Range (int min, int max) { return max <= min ? min : generator.Next (min, max); }
-		public static float Range (float min, float max) { return min + (float)generator.NextDouble () * (max - min); }
 	}
 
 	public struct Ray
