@@ -109,6 +109,7 @@ public static class scenes {
 		manager.startInstancePoint = o + new Vector3 (0, 2.4f, 0);
 		manager.maxTimer = tutorial ? 600000f : 60000f;
 		manager.levelWaters = new [] { weather.water.gameObject };
+		manager.bodyMeshes = new [] { "bodyNoneBig", "bodyBigBig", "bodyBigNone", "bodyNoneNone" }.Select (n => new Mesh (n)).ToArray ();
 		manager.moveHero = runner (manager);
 		manager.flipHero = flipHero (manager, o.y);
 		canvas (manager, tutorial);
@@ -185,7 +186,6 @@ public static class scenes {
 		manager.tops = new [] { r [1], null, null };
 		manager.bottoms = new [] { r [2], null, null };
 		manager.foots = new [] { r [3], null, null };
-		manager.bodyMeshes = new [] { "bodyNoneBig", "bodyBigBig", "bodyBigNone", "bodyNoneNone" }.Select (n => new Mesh (n)).ToArray ();
 		return hero;
 
 	}
