@@ -46,7 +46,7 @@ namespace UnityEngine
 			if (kinematic) return;
 			if (inertiaTensor == Vector3.zero) {
 				Vector3 s = Vector3.zero;
-				foreach (Collider c in colliders ()) s = Vector3.Max (s, c.bounds.size);
+				foreach (Collider c in Physics.active ().Where (c => !c.isTrigger && c.attachedRigidbody == this)) s = Vector3.Max (s, c.bounds.size);
 				if (s == Vector3.zero) s = Vector3.one;
 				inertiaTensor = new Vector3 (s.y * s.y + s.z * s.z, s.x * s.x + s.z * s.z, s.x * s.x + s.y * s.y) * (mass / 12);
 			}
@@ -65,11 +65,6 @@ namespace UnityEngine
 				if ((constraints & (RigidbodyConstraints)(2 << i)) != 0) velocity [i] = 0;
 				if ((constraints & (RigidbodyConstraints)(16 << i)) != 0) angularVelocity [i] = 0;
 			}
-		}
-
-		/// <summary>The colliders of this body: its own and its children's that have no body of their own.</summary>
-		internal IEnumerable<Collider> colliders () {
-			return Physics.active ().Where (c => !c.isTrigger && c.attachedRigidbody == this);
 		}
 
 		internal void integrate (float dt, out Vector3 p, out Quaternion r) {
@@ -175,7 +170,10 @@ namespace UnityEngine
 		internal static void step (float dt) {
 			Collider[] colliders = active ().ToArray ();
 			Rigidbody[] bodies = engineHost.objects.Where (o => o.activeInHierarchy).SelectMany (o => o.components.OfType<Rigidbody> ()).ToArray ();
-			Collider[] solid = colliders.Where (c => !c.isTrigger && c.attachedRigidbody == null).ToArray ();
+			// A body's colliders are its own and its children's that have no body of their own.
+			ILookup<Rigidbody, Collider> owned = colliders.Where (c => !c.isTrigger).ToLookup (c => c.attachedRigidbody);
+			Collider[] solid = owned [null].ToArray ();
+			ILookup<Rigidbody, Collider> triggers = colliders.Where (c => c.isTrigger).ToLookup (c => c.attachedRigidbody);
 			Rigidbody[] moving = bodies.Where (b => !b.isKinematic).OrderBy (b => depth (b.transform)).ToArray ();
 			Vector3[] p = new Vector3[moving.Length];
 			Quaternion[] r = new Quaternion[moving.Length];
@@ -185,7 +183,7 @@ namespace UnityEngine
 			HashSet<KeyValuePair<Component, Collider>> now = new HashSet<KeyValuePair<Component, Collider>> ();
 			List<KeyValuePair<Component, Collider>> entered = new List<KeyValuePair<Component, Collider>> ();
 			foreach (Rigidbody body in moving)
-				foreach (Collider own in body.colliders ().ToArray ())
+				foreach (Collider own in owned [body])
 					foreach (Collider wall in solid) {
 						Vector3 push;
 						if (!overlap (own.bounds, wall.bounds, out push)) continue;
@@ -198,8 +196,8 @@ namespace UnityEngine
 						if (now.Add (pair) && !contacts.Contains (pair)) entered.Add (pair);
 					}
 			foreach (Rigidbody body in bodies)
-				foreach (Collider own in colliders.Where (c => !c.isTrigger && c.attachedRigidbody == body).ToArray ())
-					foreach (Collider trigger in colliders.Where (c => c.isTrigger && c.attachedRigidbody != body)) {
+				foreach (Collider own in owned [body])
+					foreach (Collider trigger in triggers.Where (t => t.Key != body).SelectMany (t => t)) {
 						Vector3 push;
 						KeyValuePair<Component, Collider> pair = new KeyValuePair<Component, Collider> (own, trigger);
 						if (overlap (own.bounds, trigger.bounds, out push) && now.Add (pair) && !contacts.Contains (pair)) entered.Add (pair);
