@@ -3,7 +3,7 @@ using pkflightdll;
 
 /// <summary>
 /// The runner. While set to run it runs at speed in moveDirection, taken from the camera's yaw.
-/// Jump points (tag "jumpPoint", a trigger inside its obstacle's parent) and flip points (tag
+/// Jump points (tag "jumpPoint", a trigger that is a child of its obstacle) and flip points (tag
 /// "flipPoint", or "barPoint" under a horizontal bar; their yaw 0, 180, 90 or 270 gives the flip
 /// direction right, left, back or forward) set stats.letJump and stats.letFlip while the runner
 /// is inside them, and tell the level manager.
