@@ -174,7 +174,6 @@ public static class scenes {
 		GameObject hero = new GameObject ("moveHero", typeof (Animator));
 		hero.SetActive (false);
 		Rigidbody body = hero.AddComponent<Rigidbody> ();
-		body.mass = 60f;
 		body.constraints = RigidbodyConstraints.FreezeRotation;
 		CapsuleCollider capsule = hero.AddComponent<CapsuleCollider> ();
 		capsule.center = new Vector3 (0, -1.15f, 0);
@@ -239,7 +238,6 @@ public static class scenes {
 		flip.transformPartRagdoll = skeleton (ragdoll.transform, (i, bone) => {
 			if (!ragdollBodies.Contains (i)) return;
 			Rigidbody body = bone.AddComponent<Rigidbody> ();
-			body.mass = 5f;
 			body.isKinematic = true;
 			bone.AddComponent<BoxCollider> ().size = new Vector3 (0.2f, 0.3f, 0.2f);
 			bodies.Add (body);
@@ -335,12 +333,12 @@ public static class scenes {
 		manager.notificFlipPanel = panel ("flipInfoPanel", page, false, "flipTitle", "flipHeight", "flipScore").AddComponent<flipInfoNotificationPanel> ();
 
 		manager.letJumpPanel = panel ("letJumpPanel", page, false);
-		manager.gameButtonSmallJump = button<gameButton> ("jumpBut", manager.letJumpPanel.transform, 1500, 500, manager.jumpOnCollider);
-		manager.jumpButStandard = button<buttonpro> ("jumpButStandard", manager.letJumpPanel.transform, 1500, 500, manager.jumpOnCollider).gameObject;
+		manager.gameButtonSmallJump = button<gameButton> ("jumpBut", manager.letJumpPanel.transform, 1500, 500, null, manager.jumpOnCollider);
+		manager.jumpButStandard = button<buttonpro> ("jumpButStandard", manager.letJumpPanel.transform, 1500, 500, null, manager.jumpOnCollider).gameObject;
 		manager.jumpButStandard.SetActive (false);
 		manager.letFlipPanel = panel ("letFlipPanel", page, false);
-		manager.gameButtonSetFlip = button<gameButton> ("setFlipBut", manager.letFlipPanel.transform, 1500, 700, manager.setFlipButton);
-		manager.flipButStandard = button<buttonpro> ("flipButStandard", manager.letFlipPanel.transform, 1500, 700, manager.setFlipButton).gameObject;
+		manager.gameButtonSetFlip = button<gameButton> ("setFlipBut", manager.letFlipPanel.transform, 1500, 700, null, manager.setFlipButton);
+		manager.flipButStandard = button<buttonpro> ("flipButStandard", manager.letFlipPanel.transform, 1500, 700, null, manager.setFlipButton).gameObject;
 		manager.flipButStandard.SetActive (false);
 
 		manager.spriteSideJump = sprites ("side180", "side0", "barMoon", "bar");
@@ -358,14 +356,12 @@ public static class scenes {
 		manager.gameButtonBig = button<gameButton> ("bigBut", page, 1650, 250, () => manager.setRunState (true), () => manager.setRunState (false));
 		manager.bigButtonImage = ui ("bigButIcon", manager.gameButtonBig.transform, 1650, 250, 140).GetComponent<Image> ();
 		manager.bigButtonImage.sprite = manager.bigButtonImages [0];
-		manager.firstTrickMainBut = button<gameButton> ("firstTrickMainBut", page, 1650, 500, () => manager.setRunState (true), () => manager.setRunState (false));
-		manager.firstTrickMainBut.gameObject.SetActive (false);
 
 		manager.levelJoustickMove = ui ("joystickMove", page, 300, 300, 400).AddComponent<joustick> ();
 		manager.levelJoustick = ui ("joystickCamera", page, 1300, 300, 400).AddComponent<joustick> ();
 		manager.levelJoustickStandard = ui ("joystickStandard", page, 300, 300, 400).AddComponent<joustick> ();
-		manager.pauseBut = button<buttonpro> ("pauseBut", page, 80, 1000, manager.pauseOn).gameObject;
-		manager.replayBut = button<buttonpro> ("replayBut", page, 240, 1000, manager.replayOn).gameObject;
+		manager.pauseBut = button<buttonpro> ("pauseBut", page, 80, 1000, null, manager.pauseOn).gameObject;
+		manager.replayBut = button<buttonpro> ("replayBut", page, 240, 1000, null, manager.replayOn).gameObject;
 
 		GameObject end = panel ("endPage", canvas.transform, false);
 		endPage result = end.AddComponent<endPage> ();
@@ -376,7 +372,7 @@ public static class scenes {
 		result.newBestMark = panel ("newBest", result.resultView.transform, false, "newBestText");
 		result.newBestMark.transform.GetChild (0).GetComponent<Text> ().text = "New best!";
 		result.pauseView = panel ("pauseView", end.transform, false);
-		button<buttonpro> ("continueBut", result.pauseView.transform, 960, 540, manager.pauseOff);
+		button<buttonpro> ("continueBut", result.pauseView.transform, 960, 540, null, manager.pauseOff);
 		manager.endPage = end;
 
 		manager.slowTransitionImage = ui ("slowTransition", canvas.transform, 960, 540, 1920).GetComponent<Image> ();

@@ -17,11 +17,11 @@ public class audioEffects : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Plays clip number at volume; nothing while sound effects are muted or no scene has one.
+	/// Plays clip number at volume; nothing while sound effects are muted.
 	/// </summary>
 	public static void effectOn (int number, float volume) {
 
-		if (!globalManager.isAudioEffectsMute && instance != null) {
+		if (!globalManager.isAudioEffectsMute) {
 			instance.source.PlayOneShot (instance.clips [number], volume);
 		}
 

@@ -25,10 +25,8 @@ public class cameraController : MonoBehaviour {
 
 	void LateUpdate () {
 
-		if (targetObject != null) {
-			transform.rotation = Quaternion.Euler (_rotX, _rotY, 0f);
-			transform.position = targetObject.position - transform.forward * maxOffset;
-		}
+		transform.rotation = Quaternion.Euler (_rotX, _rotY, 0f);
+		transform.position = targetObject.position - transform.forward * maxOffset;
 
 	}
 

@@ -49,7 +49,6 @@ namespace UnityEngine
 		struct clip { public string boolName, eventName; public float length, played; }
 		List<string> onBools = new List<string> ();
 		List<clip> clips = new List<clip> ();
-		public string currentState;
 
 		/// <summary>Host side: a clip of length seconds that plays while boolName is true and sends
 		/// eventName to the object when it ends.</summary>
@@ -64,7 +63,7 @@ namespace UnityEngine
 			for (int i = 0; i < clips.Count; i++)
 				if (clips [i].boolName == name) { clip c = clips [i]; c.played = value ? 0 : -1; clips [i] = c; }
 		}
-		public void Play (string stateName) { currentState = stateName; }
+		public void Play (string stateName) { }
 
 		internal void step (float deltaTime) {
 			for (int i = 0; i < clips.Count; i++) {

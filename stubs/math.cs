@@ -61,7 +61,6 @@ namespace UnityEngine
 		public override string ToString () { return "(" + Mathf.text (x) + "," + Mathf.text (y) + "," + Mathf.text (z) + ")"; }
 		public static float Dot (Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 		public static Vector3 Cross (Vector3 a, Vector3 b) { return new Vector3 (a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
-		public static Vector3 Max (Vector3 a, Vector3 b) { return new Vector3 (Math.Max (a.x, b.x), Math.Max (a.y, b.y), Math.Max (a.z, b.z)); }
 
 		/// <summary>Lands exactly on the target once it is within one step.</summary>
 		public static Vector3 MoveTowards (Vector3 current, Vector3 target, float maxDistanceDelta) {
@@ -106,7 +105,6 @@ namespace UnityEngine
 				}
 				return new Vector3 (Mathf.repeat360 (ex * Mathf.Rad2Deg), Mathf.repeat360 (ey * Mathf.Rad2Deg), Mathf.repeat360 (ez * Mathf.Rad2Deg));
 			}
-			set { this = Euler (value); }
 		}
 
 		public static Quaternion operator * (Quaternion a, Quaternion b) {
@@ -141,7 +139,6 @@ namespace UnityEngine
 			float m = (float)Math.Sqrt (q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
 			return m > 0 ? new Quaternion (q.x / m, q.y / m, q.z / m, q.w / m) : identity;
 		}
-		public override string ToString () { return eulerAngles.ToString (); }
 	}
 
 	public struct Color
@@ -156,7 +153,6 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float Infinity = float.PositiveInfinity;
-		public const float Deg2Rad = (float)(Math.PI / 180);
 		public const float Rad2Deg = (float)(180 / Math.PI);
 		public static float Abs (float f) { return Math.Abs (f); }
 		public static float Floor (float f) { return (float)Math.Floor (f); }
@@ -171,7 +167,7 @@ namespace UnityEngine
 	{
 		static System.Random generator = new System.Random ();
 		/// <summary>The integer form excludes the upper bound.</summary>
-		public static int Range (int min, int max) { return max <= min ? min : generator.Next (min, max); }
+		public static int Range (int min, int max) { return generator.Next (min, max); }
 	}
 
 	public struct Ray
@@ -183,7 +179,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
 		public float distance;
 	}
 

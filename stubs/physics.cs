@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's physics (Rigidbody, colliders, Physics), plain: gravity, forces
-// by ForceMode, drag, constraints, box-shaped contacts with static colliders, triggers and
+// Stand-in for the Unity engine's physics (Rigidbody, colliders, Physics), plain: gravity,
+// impulses, drag, constraints, box-shaped contacts with static colliders, triggers and
 // raycasts on collider bounds. Written from the game's calls; not the engine.
 using System;
 using System.Collections.Generic;
@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { Impulse }
 
 	[Flags]
 	public enum RigidbodyConstraints
@@ -16,11 +16,7 @@ namespace UnityEngine
 		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112
 	}
 
-	public class Collision
-	{
-		public Collider collider;
-		public GameObject gameObject { get { return collider.gameObject; } }
-	}
+	public class Collision { }
 
 	public class Rigidbody : Component
 	{
@@ -28,7 +24,7 @@ namespace UnityEngine
 		public bool useGravity = true;
 		public RigidbodyConstraints constraints;
 		public Vector3 velocity, angularVelocity;
-		/// <summary>Diagonal, in the body's own axes; worked out from its colliders when left zero.</summary>
+		/// <summary>Diagonal, in the body's own axes.</summary>
 		public Vector3 inertiaTensor;
 		bool kinematic;
 
@@ -39,24 +35,14 @@ namespace UnityEngine
 		public void Sleep () { velocity = angularVelocity = Vector3.zero; }
 
 		public void AddForce (Vector3 force, ForceMode mode) {
-			if (!kinematic) velocity += change (force, mode, new Vector3 (mass, mass, mass));
+			if (!kinematic) velocity += force / mass;
 		}
 
 		public void AddTorque (Vector3 torque, ForceMode mode) {
 			if (kinematic) return;
-			if (inertiaTensor == Vector3.zero) {
-				Vector3 s = Vector3.zero;
-				foreach (Collider c in Physics.active ().Where (c => !c.isTrigger && c.attachedRigidbody == this)) s = Vector3.Max (s, c.bounds.size);
-				if (s == Vector3.zero) s = Vector3.one;
-				inertiaTensor = new Vector3 (s.y * s.y + s.z * s.z, s.x * s.x + s.z * s.z, s.x * s.x + s.y * s.y) * (mass / 12);
-			}
-			angularVelocity += rotation * change (Quaternion.Inverse (rotation) * torque, mode, inertiaTensor);
+			Vector3 t = Quaternion.Inverse (rotation) * torque;
+			angularVelocity += rotation * new Vector3 (t.x / inertiaTensor.x, t.y / inertiaTensor.y, t.z / inertiaTensor.z);
 			clampSpin ();
-		}
-
-		static Vector3 change (Vector3 f, ForceMode mode, Vector3 divisor) {
-			if (mode == ForceMode.Force || mode == ForceMode.Impulse) f = new Vector3 (f.x / divisor.x, f.y / divisor.y, f.z / divisor.z);
-			return mode == ForceMode.Force || mode == ForceMode.Acceleration ? f * Time.fixedDeltaTime : f;
 		}
 
 		void clampSpin () {
@@ -147,7 +133,7 @@ namespace UnityEngine
 					far = Math.Min (far, Math.Max (t1, t2));
 				}
 				if (near <= far && near < hitInfo.distance)
-					hitInfo = new RaycastHit { collider = c, distance = near, point = ray.origin + ray.direction * near };
+					hitInfo = new RaycastHit { collider = c, distance = near };
 			}
 			return hitInfo.collider != null;
 		}
@@ -211,7 +197,7 @@ namespace UnityEngine
 			contacts = now;
 			foreach (KeyValuePair<Component, Collider> pair in entered) {
 				if (pair.Key is Rigidbody) {
-					engineHost.send (pair.Key.gameObject, "OnCollisionEnter", new Collision { collider = pair.Value });
+					engineHost.send (pair.Key.gameObject, "OnCollisionEnter", new Collision ());
 					continue;
 				}
 				Collider own = (Collider)pair.Key;

@@ -1,7 +1,6 @@
-// Stand-in for Unity's Social API and the Google Play Games sign-in service. Unity's default local
-// platform here signs nobody in. The Play Games stand-in signs the player in when asked, keeps the
-// reported scores and achievements in memory, prints each report and prints the leaderboard when
-// shown. Not the service.
+// Stand-in for Unity's Social API and the Google Play Games sign-in service. The Play Games
+// stand-in signs the player in when asked, keeps the reported scores and achievements in memory,
+// prints each report and prints the leaderboard when shown. Not the service.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,10 +8,10 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
 {
-	public interface IUserProfile { string userName { get; } }
+	public interface IUserProfile { }
 	public interface ILocalUser : IUserProfile { bool authenticated { get; } void Authenticate (Action<bool> callback); }
-	public interface IScore { long value { get; } }
-	public interface ILeaderboard { string id { get; } }
+	public interface IScore { }
+	public interface ILeaderboard { }
 
 	public interface ISocialPlatform
 	{
@@ -26,21 +25,10 @@ namespace UnityEngine
 {
 	public static class Social
 	{
-		static ISocialPlatform active;
-		public static ISocialPlatform Active { get { return active ?? (active = new localPlatform ()); } set { active = value; } }
+		public static ISocialPlatform Active { get; set; }
 		public static ILocalUser localUser { get { return Active.localUser; } }
 		public static void ReportScore (long score, string board, Action<bool> callback) { Active.ReportScore (score, board, callback); }
 		public static void ReportProgress (string achievementID, double progress, Action<bool> callback) { Active.ReportProgress (achievementID, progress, callback); }
-
-		class localPlatform : ISocialPlatform, ILocalUser
-		{
-			public ILocalUser localUser { get { return this; } }
-			public string userName { get { return ""; } }
-			public bool authenticated { get { return false; } }
-			public void Authenticate (Action<bool> callback) { callback (false); }
-			public void ReportScore (long score, string board, Action<bool> callback) { callback (false); }
-			public void ReportProgress (string achievementID, double progress, Action<bool> callback) { callback (false); }
-		}
 	}
 }
 
@@ -62,14 +50,12 @@ namespace GooglePlayGames
 
 		public static void InitializeInstance (BasicApi.PlayGamesClientConfiguration configuration) { Instance = new PlayGamesPlatform (); }
 		public static PlayGamesPlatform Activate () {
-			if (Instance == null) Instance = new PlayGamesPlatform ();
 			UnityEngine.Social.Active = Instance;
 			return Instance;
 		}
 
 		public ILocalUser localUser { get { return this; } }
 		public bool authenticated { get; private set; }
-		public string userName { get { return authenticated ? "player" : ""; } }
 
 		public void Authenticate (Action<bool> callback) {
 			authenticated = true;

@@ -29,7 +29,9 @@ public class flipTests {
 
 		session.start ("level", session.joysticks);
 		session.run (session.toFlipPoint);
-		session.run (session.flipTaps);
+		session.run (session.flipTaps.Take (7).ToArray ());
+		// The "out" press locks the big button when it is released.
+		Assert.Contains ("no press on bigBut", session.run ("tap bigBut", "wait 3"));
 		Assert.Equal (new [] { "Flip", "Height 2.1", "+ 34" }, notice ());
 		Assert.Equal ("34", session.text ("scoreText"));
 		Assert.Equal (new [] { "1", "2.1" }, new [] { session.saved ("jumps"), session.saved ("maximumHeight") });

@@ -28,6 +28,10 @@ public class otherVersionTests {
 		helper.helpButton = ui ("helpButton");
 		helper.helpButtonDopImg = new GameObject ("helpButtonDopImg");
 		helper.buttonSprites = Enumerable.Range (0, 4).Select (i => new Sprite ("help" + i)).ToArray ();
+		GameObject mainButton = ui ("firstTrickMainBut");
+		mainButton.SetActive (false);
+		session.level.firstTrickMainBut = mainButton.AddComponent<gameButton> ();
+		session.level.firstTrickMainBut.targetImages = new targetGraphicsStruct[0];
 
 		session.run ("wait 2.5");
 		Assert.Equal (2, helper.helpStep);
