@@ -132,8 +132,7 @@ public static class program {
 		string line = new string (' ', depth * 2) + o.name + " pos=" + t.position + " rot=" + t.eulerAngles;
 		foreach (Component c in components (o)) {
 			if (c is Text) line += " text=\"" + ((Text)c).text + "\"";
-			if (c is Image) line += " sprite=" + name (((Image)c).sprite) + (((Image)c).fillAmount < 1 ? " fill=" + Mathf.Clamp01 (((Image)c).fillAmount).ToString ("0.00", CultureInfo.InvariantCulture) : "");
-			if (c is Image) line += " color=" + ((Image)c).color;
+			if (c is Image) line += " sprite=" + name (((Image)c).sprite) + (((Image)c).fillAmount < 1 ? " fill=" + Mathf.Clamp01 (((Image)c).fillAmount).ToString ("0.00", CultureInfo.InvariantCulture) : "") + " color=" + ((Image)c).color;
 			if (c is Light) line += " light=" + ((Light)c).color;
 			if (c is SkinnedMeshRenderer) line += " mesh=" + name (((SkinnedMeshRenderer)c).sharedMesh);
 			if (c is Renderer) line += " material=" + name (((Renderer)c).material) + (((Renderer)c).enabled ? "" : " hidden");

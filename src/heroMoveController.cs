@@ -19,6 +19,13 @@ public class heroMoveController : MonoBehaviour {
 	public float speed = 6f;
 	bool run;
 	Collider jumpObstacle;
+	Rigidbody body;
+
+	void Awake () {
+
+		body = GetComponent<Rigidbody> ();
+
+	}
 
 	public void setStateRun (bool state) {
 
@@ -29,7 +36,6 @@ public class heroMoveController : MonoBehaviour {
 
 	void FixedUpdate () {
 
-		Rigidbody body = GetComponent<Rigidbody> ();
 		int direction = System.Array.IndexOf (directions, moveDirection);
 		Vector3 velocity = Vector3.zero;
 		if (run && direction >= 0) {
@@ -80,7 +86,7 @@ public class heroMoveController : MonoBehaviour {
 			Mathf.Clamp (transform.position.x, top.min.x + runner.extents.x, top.max.x - runner.extents.x),
 			top.max.y + transform.position.y - runner.min.y,
 			Mathf.Clamp (transform.position.z, top.min.z + runner.extents.z, top.max.z - runner.extents.z));
-		GetComponent<Rigidbody> ().velocity = Vector3.zero;
+		body.velocity = Vector3.zero;
 
 	}
 

@@ -28,7 +28,7 @@ namespace UnityEngine
 	{
 		/// <summary>The first enabled camera tagged MainCamera.</summary>
 		public static Camera main {
-			get { return engineHost.objects.Where (o => o.tag == "MainCamera" && o.activeInHierarchy).Select (o => o.GetComponent<Camera> ()).FirstOrDefault (c => c != null && c.enabled); }
+			get { return engineHost.active<Camera> ().FirstOrDefault (c => c.tag == "MainCamera" && c.enabled); }
 		}
 	}
 

@@ -70,15 +70,7 @@ namespace UnityEngine
 		public Vector3 center;
 		internal virtual Vector3 localSize { get { return Vector3.one; } }
 
-		public Rigidbody attachedRigidbody {
-			get {
-				for (Transform t = transform; t != null; t = t.parent) {
-					Rigidbody b = t.gameObject.GetComponent<Rigidbody> ();
-					if (b) return b;
-				}
-				return null;
-			}
-		}
+		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody> (); } }
 
 		/// <summary>The world box around the collider.</summary>
 		public Bounds bounds {
@@ -113,7 +105,7 @@ namespace UnityEngine
 		internal static HashSet<KeyValuePair<Component, Collider>> contacts = new HashSet<KeyValuePair<Component, Collider>> ();
 
 		internal static IEnumerable<Collider> active () {
-			return engineHost.objects.Where (o => o.activeInHierarchy).SelectMany (o => o.components.OfType<Collider> ()).Where (c => c.enabled);
+			return engineHost.active<Collider> ().Where (c => c.enabled);
 		}
 
 		/// <summary>Casts against collider bounds, triggers included, skipping those the ray starts in.</summary>
@@ -155,7 +147,7 @@ namespace UnityEngine
 		/// OnCollisionEnter on first contact, and sends trigger enter and exit messages.</summary>
 		internal static void step (float dt) {
 			Collider[] colliders = active ().ToArray ();
-			Rigidbody[] bodies = engineHost.objects.Where (o => o.activeInHierarchy).SelectMany (o => o.components.OfType<Rigidbody> ()).ToArray ();
+			Rigidbody[] bodies = engineHost.active<Rigidbody> ().ToArray ();
 			// A body's colliders are its own and its children's that have no body of their own.
 			ILookup<Rigidbody, Collider> owned = colliders.Where (c => !c.isTrigger).ToLookup (c => c.attachedRigidbody);
 			Collider[] solid = owned [null].ToArray ();
@@ -181,13 +173,15 @@ namespace UnityEngine
 						KeyValuePair<Component, Collider> pair = new KeyValuePair<Component, Collider> (body, wall);
 						if (now.Add (pair) && !contacts.Contains (pair)) entered.Add (pair);
 					}
-			foreach (Rigidbody body in bodies)
+			foreach (Rigidbody body in bodies) {
+				Collider[] others = triggers.Where (t => t.Key != body).SelectMany (t => t).ToArray ();
 				foreach (Collider own in owned [body])
-					foreach (Collider trigger in triggers.Where (t => t.Key != body).SelectMany (t => t)) {
+					foreach (Collider trigger in others) {
 						Vector3 push;
 						KeyValuePair<Component, Collider> pair = new KeyValuePair<Component, Collider> (own, trigger);
 						if (overlap (own.bounds, trigger.bounds, out push) && now.Add (pair) && !contacts.Contains (pair)) entered.Add (pair);
 					}
+			}
 			foreach (KeyValuePair<Component, Collider> pair in contacts)
 				if (!now.Contains (pair) && pair.Key is Collider && !pair.Key.destroyed && !pair.Value.destroyed && pair.Key.gameObject.activeInHierarchy && pair.Value.gameObject.activeInHierarchy) {
 					Collider own = (Collider)pair.Key;
