@@ -501,8 +501,8 @@ public class flipController : MonoBehaviour {
 		// таймер блокировки дабл тапа на экране
 		if (blockTouch) {
 			// blockTimer counts frames, not seconds, so the length of the block depends on the
-			// frame rate. The limits set in touchTheScreen (25, 8, 3, 2) are frame counts. This
-			// method never reads blockTouch.
+			// frame rate. The limits set in touchTheScreen (25, 8, 3, 2) are frame counts.
+			// touchTheScreen ignores taps while blockTouch is set.
 			if (blockTimer < blockLimit) {
 				blockTimer++;
 			} else {
@@ -525,6 +525,9 @@ public class flipController : MonoBehaviour {
 
 	// обработка нажатия на экран
 	public void touchTheScreen() {
+		if (blockTouch) {
+			return;
+		}
 		// ПРИСТЕГИВАНИЕ ПОСЛЕ ТВИСТА
 		if (numberTouch == 4 && !inTwist) {
 			audioEffects.effectOn(5, 1f);

@@ -97,6 +97,17 @@ public class flipRecorder : MonoBehaviour {
 							rotationRecorded [i, j] = rotationRecorded [i + 30, j];
 						}
 					}
+					// Cues move with their frames; those before the kept window are dropped.
+					int keptCues = 0;
+					for (int i = 0; i < audioEffectRecorded; i++) {
+						if (audioEffectFrame [i] >= 30) {
+							audioEffectNumber [keptCues] = audioEffectNumber [i];
+							audioEffectVolume [keptCues] = audioEffectVolume [i];
+							audioEffectFrame [keptCues] = audioEffectFrame [i] - 30;
+							keptCues++;
+						}
+					}
+					audioEffectRecorded = keptCues;
 					frameCount = 29;
 				}
 				

@@ -315,8 +315,8 @@ public class globalManager : MonoBehaviour {
 
 			case "normal":
 				Screen.SetResolution ((int)settings.screenResolutionSizeDefault.width, (int)settings.screenResolutionSizeDefault.height, true); 
-				// normal resets to the base speed without the user factor.
-				cameraRotateSpeed = settings.defaultCameraSpeed;
+				// normal keeps the base speed times the user factor.
+				cameraRotateSpeed = settings.defaultCameraSpeed * settings.cameraRotationSpeedFactor;
 
 				break;
 

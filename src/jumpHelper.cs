@@ -176,9 +176,10 @@ public class jumpHelper : MonoBehaviour {
 				helpStep = 18;
 				dontUpdateStep = false;
 				break;
-			// helpStep is left at 18, so the flip restarts from where it stopped once the next
-			// press clears dontUpdateStep.
+			// helpStep goes back to 17, so the next press restarts the flip from where it
+			// stopped.
 			case 18:
+				helpStep = 17;
 				horizontalFillImage.color = horizontalFailColor;
 				horizontalFillImage.fillAmount = (float)timer / (float)maxFlipTime;
 				dontRight = true;

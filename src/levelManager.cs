@@ -232,8 +232,11 @@ public class levelManager : MonoBehaviour {
 			replayBut.SetActive(true);
 		}
 
-		timerText.transform.parent.gameObject.SetActive(true);
-		textScore.transform.parent.gameObject.SetActive(true);
+		if(levelMode != "free")
+		{
+			timerText.transform.parent.gameObject.SetActive(true);
+			textScore.transform.parent.gameObject.SetActive(true);
+		}
 
 		if(globalManager.settings.standardControl)
 		{
@@ -1044,8 +1047,8 @@ public class levelManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Each tap during a flip moves the hero to its next stage through touchTheScreen. The big
-	/// button then shows the icon for that stage: touch 2 shows the first trick, 3 the second
+	/// Each tap during a flip moves the hero to its next stage through touchTheScreen, except a
+	/// tap in the few frames that touchTheScreen blocks after a stage. The big button then shows the icon for that stage: touch 2 shows the first trick, 3 the second
 	/// trick, 4 the "none" icon, and 5 locks the button. Outside a flip, a true state starts
 	/// running straight ahead.
 	/// </summary>

@@ -29,7 +29,9 @@ public class flipTests {
 
 		session.start ("level", session.joysticks);
 		session.run (session.toFlipPoint);
-		session.run (session.flipTaps.Take (7).ToArray ());
+		// A second tap a few frames into the sit-down is not taken.
+		Assert.DoesNotContain ("sound tap", session.run ("tap bigBut", "wait 0.05", "tap bigBut", "wait 0.75"));
+		session.run (session.flipTaps.Skip (2).Take (5).ToArray ());
 		// The "out" press locks the big button when it is released.
 		Assert.Contains ("no press on bigBut", session.run ("tap bigBut", "wait 3"));
 		Assert.Equal (new [] { "Flip", "Height 2.1", "+ 34" }, notice ());
@@ -132,7 +134,7 @@ public class flipTests {
 
 		session.start ("level", session.joysticks);
 		session.run (bar);
-		session.run (taps (1.0, 0.1, 1.0, 4));
+		session.run (taps (1.0, 0.15, 1.1, 4));
 		Assert.Equal (new [] { "Double Flip", "Height 4.5", "+ 71" }, notice ());
 		Assert.Equal ("1", session.saved ("doubleFlips"));
 

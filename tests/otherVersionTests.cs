@@ -66,7 +66,11 @@ public class otherVersionTests {
 		Assert.Equal (new [] { 17f, 0f }, new [] { helper.helpStep, Time.timeScale });
 		Assert.NotNull (session.find ("firstTrickMainBut"));
 		helper.setHelpStep (0);
-		session.run ("wait 1.3");
+		session.run ("wait 0.5");
+		helper.setHelpStep (0);
+		Assert.Equal (new Color (1, 0, 0), helper.horizontalFillImage.color);
+		helper.setHelpStep (0);
+		session.run ("wait 0.9");
 		Assert.Equal (new [] { 19f, 0f }, new [] { helper.helpStep, Time.timeScale });
 		helper.setHelpStep (0);
 		Assert.Equal (new [] { 20f, 1f }, new [] { helper.helpStep, Time.timeScale });
@@ -119,12 +123,19 @@ public class otherVersionTests {
 		recorder.record (hero);
 		for (int tick = 0; tick < 100; tick++) {
 			hero [1].position = new Vector3 (tick, 0, 0);
+			if (tick == 10 || tick == 70 || tick == 90) recorder.recordAudioEffect (5, tick / 100f);
 			engineHost.frame (0.02f);
 		}
 		recorder.stopRecording ();
 		recorder.showRecordedFlip (shown);
 		Assert.Equal (60, shown [1].position.x);
-		for (int tick = 0; tick < 39; tick++) engineHost.frame (0.02f);
+		string heard = "";
+		for (int tick = 0; tick < 39; tick++) {
+			string sound = session.printed (() => engineHost.frame (0.02f)).Trim ();
+			if (sound != "") heard += shown [1].position.x + ": " + sound + "; ";
+		}
+		// Cues keep their frames through the window's shifts; the one before the window is gone.
+		Assert.Equal ("70: sound tap 0.7; 90: sound tap 0.9; ", heard);
 		Assert.Equal (99, shown [1].position.x);
 
 	}

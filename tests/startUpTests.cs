@@ -61,7 +61,7 @@ public class startUpTests {
 			globalManager.settings.screenResolutionLevel = level;
 			globalManager.setScreenResolution ();
 			Assert.Equal (level == "normal" ? 2000 : level == "unknown" ? 100 : 1500, Screen.width);
-			Assert.Equal (level == "normal" ? 0.275f : level == "unknown" ? 0.55f : 0.6875f, globalManager.cameraRotateSpeed, 4);
+			Assert.Equal (level == "normal" || level == "unknown" ? 0.55f : 0.6875f, globalManager.cameraRotateSpeed, 4);
 		}
 
 	}
