@@ -1048,7 +1048,8 @@ public class levelManager : MonoBehaviour {
 
 	/// <summary>
 	/// Each tap during a flip moves the hero to its next stage through touchTheScreen, except a
-	/// tap in the few frames that touchTheScreen blocks after a stage. The big button then shows the icon for that stage: touch 2 shows the first trick, 3 the second
+	/// tap in the few frames that touchTheScreen blocks after a stage. The big button then shows
+	/// the icon for that stage: touch 2 shows the first trick, 3 the second
 	/// trick, 4 the "none" icon, and 5 locks the button. Outside a flip, a true state starts
 	/// running straight ahead.
 	/// </summary>
