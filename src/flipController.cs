@@ -102,7 +102,7 @@ public class flipController : MonoBehaviour {
 			// обновляем стартовый угол
 			currentFlipOptions.startAngle = 0f;
 			// Выключаем коллайдер турника, иначе герой будет блочиться об него
-			((BoxCollider) currentFlipOptions.horizontalbarTransform.GetComponent<BoxCollider>()).enabled = false;
+			currentFlipOptions.horizontalbarTransform.GetComponent<BoxCollider>().enabled = false;
 
 			// если лунный прыжок, меняем направление
 			if (currentFlipOptions.isMoon) {
@@ -132,8 +132,8 @@ public class flipController : MonoBehaviour {
 			heroAnimator.SetBool("onHandStay", true);
 
 			// отключение коллайдеров пальцев, чтобы герой не блочился об пол
-			((BoxCollider) transformPart[14].GetComponent<BoxCollider>()).enabled = false;
-			((BoxCollider) transformPart[17].GetComponent<BoxCollider>()).enabled = false;
+			transformPart[14].GetComponent<BoxCollider>().enabled = false;
+			transformPart[17].GetComponent<BoxCollider>().enabled = false;
 		
 			hideMeshOnStart();
 		}
@@ -513,11 +513,11 @@ public class flipController : MonoBehaviour {
 	} // Update
 
 	void letFlyFunc() {
-		((BoxCollider) transformPart[14].GetComponent<BoxCollider>()).enabled = true;
-		((BoxCollider) transformPart[17].GetComponent<BoxCollider>()).enabled = true;
+		transformPart[14].GetComponent<BoxCollider>().enabled = true;
+		transformPart[17].GetComponent<BoxCollider>().enabled = true;
 		
 		if (currentFlipOptions.isHorizontalBar) {
-			((BoxCollider) currentFlipOptions.horizontalbarTransform.GetComponent<BoxCollider>()).enabled = true;
+			currentFlipOptions.horizontalbarTransform.GetComponent<BoxCollider>().enabled = true;
 		}
 		
 		inFly = true;

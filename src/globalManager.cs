@@ -314,7 +314,7 @@ public class globalManager : MonoBehaviour {
         switch (settings.screenResolutionLevel) {
 
 			case "normal":
-				Screen.SetResolution ((int)settings.screenResolutionSizeDefault.width, (int)settings.screenResolutionSizeDefault.height, true); 
+				Screen.SetResolution (settings.screenResolutionSizeDefault.width, settings.screenResolutionSizeDefault.height, true); 
 				// normal keeps the base speed times the user factor.
 				cameraRotateSpeed = settings.defaultCameraSpeed * settings.cameraRotationSpeedFactor;
 

@@ -162,7 +162,7 @@ public class jumpHelper : MonoBehaviour {
 				// next press.
 				helpStep = 13;
 				horizontalFillImage.color = horizontalFailColor;
-				horizontalFillImage.fillAmount = (float)timer / (float)maxPrepareJump;
+				horizontalFillImage.fillAmount = (float)timer / maxPrepareJump;
 				dontRight = true;
 				dontUpdateStep = true;
 				break;
@@ -181,7 +181,7 @@ public class jumpHelper : MonoBehaviour {
 			case 18:
 				helpStep = 17;
 				horizontalFillImage.color = horizontalFailColor;
-				horizontalFillImage.fillAmount = (float)timer / (float)maxFlipTime;
+				horizontalFillImage.fillAmount = (float)timer / maxFlipTime;
 				dontRight = true;
 				dontUpdateStep = true;
 				break;
@@ -264,7 +264,7 @@ public class jumpHelper : MonoBehaviour {
 				// player releases at step 15.
 				if (timer < maxPrepareJump) {
 					timer++;
-					horizontalFillImage.fillAmount = (float)timer / (float)maxPrepareJump;
+					horizontalFillImage.fillAmount = (float)timer / maxPrepareJump;
 				} else {
 					timer = 0;
 					// With timeScale 0 FixedUpdate stops running, so the step can only advance
@@ -298,7 +298,7 @@ public class jumpHelper : MonoBehaviour {
 			case 18:
 				if (timer < maxFlipTime) {
 					timer++;
-					horizontalFillImage.fillAmount = (float)timer / (float)maxFlipTime;
+					horizontalFillImage.fillAmount = (float)timer / maxFlipTime;
 				} else {
 					timer = 0;
 					helpStep = 19;

@@ -314,7 +314,7 @@ public class levelManager : MonoBehaviour {
 
 	void instanceHero(Vector3 instancePoint)
 	{
-		GameObject currentHeroInstance = Instantiate(moveHero) as GameObject;
+		GameObject currentHeroInstance = Instantiate(moveHero);
 		currentHeroInstance.transform.position = instancePoint;
 		currentHeroMoveController = currentHeroInstance.GetComponent<heroMoveController>();
 		cameraControllerScript.maxOffset = 5f;
@@ -356,7 +356,7 @@ public class levelManager : MonoBehaviour {
 		Destroy(currentRagdollObject);
 		if(!inReplay)
 		{
-			GameObject currentHeroInstance = Instantiate(moveHero) as GameObject;
+			GameObject currentHeroInstance = Instantiate(moveHero);
 			// The new runner is instantiated before the old one is destroyed.
 			// currentHeroMoveController is still read just above it.
 			Destroy(currentHeroMoveController.gameObject);
@@ -501,7 +501,7 @@ public class levelManager : MonoBehaviour {
 		cameraControllerScript.maxOffset = 5f;
 		// A new runner instance replaces the old one instead of re-enabling it. Position and
 		// rotation are copied from the old one before it is destroyed.
-		GameObject currentHeroInstance = Instantiate(moveHero) as GameObject;
+		GameObject currentHeroInstance = Instantiate(moveHero);
 		currentHeroInstance.transform.position = currentHeroMoveController.gameObject.transform.position;
 		currentHeroInstance.transform.rotation = currentHeroMoveController.gameObject.transform.rotation;
 		Destroy(currentHeroMoveController.gameObject);
@@ -535,7 +535,7 @@ public class levelManager : MonoBehaviour {
 
 		currentFlipOptions.isHorizontalBar = isHorizontalBar;
 		currentFlipOptions.horizontalBarRotateDot = instancePoint;
-		GameObject currentHeroInstance = Instantiate(flipHero) as GameObject;
+		GameObject currentHeroInstance = Instantiate(flipHero);
 		float angle = 0f;
 		float offsetOnFirstAlongAxis = 0f;
 		float offsetOnFirstVrtAxis = 0f;
