@@ -24,8 +24,8 @@ public class flipController : MonoBehaviour {
 
 	public float targetOnGandY;
 
-	Vector3 rpevRightStopaVec;
-    Vector3 rpevRightFingerVec;
+	Vector3 prevRightStopaVec;
+    Vector3 prevRightFingerVec;
 	public Transform rightFingerTransform;
 	bool jumpPos;
 	float timerToRotate;
@@ -157,7 +157,7 @@ public class flipController : MonoBehaviour {
 			xzDir = false;
 		}
 
-		rpevRightStopaVec = rightStopaHero.position;
+		prevRightStopaVec = rightStopaHero.position;
 
 		startHeightPosition = tazHero.position.y;
     } 
@@ -321,18 +321,18 @@ public class flipController : MonoBehaviour {
 				if (!xzDir) {
 					if (!currentFlipOptions.isHandStay) {
 						// Moves the pelvis by the opposite of how far the foot moved since
-						// rpevRightStopaVec was recorded, so the animation cannot slide the
+						// prevRightStopaVec was recorded, so the animation cannot slide the
 						// planted foot. The axis not frozen by the constraints set in Start is the
 						// one corrected. The hand-stand branch does the same with the finger.
-						tazHero.position = new Vector3 (tazHero.position.x, tazHero.position.y - (rightStopaHero.position.y - rpevRightStopaVec.y), tazHero.position.z - (rightStopaHero.position.z - rpevRightStopaVec.z));
+						tazHero.position = new Vector3 (tazHero.position.x, tazHero.position.y - (rightStopaHero.position.y - prevRightStopaVec.y), tazHero.position.z - (rightStopaHero.position.z - prevRightStopaVec.z));
 					} else {
-						tazHero.position = new Vector3 (tazHero.position.x, tazHero.position.y - (rightFingerTransform.position.y - rpevRightFingerVec.y), tazHero.position.z - (rightFingerTransform.position.z - rpevRightFingerVec.z));
+						tazHero.position = new Vector3 (tazHero.position.x, tazHero.position.y - (rightFingerTransform.position.y - prevRightFingerVec.y), tazHero.position.z - (rightFingerTransform.position.z - prevRightFingerVec.z));
 					}
 				} else {
 					if (!currentFlipOptions.isHandStay) {
-						tazHero.position = new Vector3 (tazHero.position.x - (rightStopaHero.position.x - rpevRightStopaVec.x), tazHero.position.y - (rightStopaHero.position.y - rpevRightStopaVec.y), tazHero.position.z);
+						tazHero.position = new Vector3 (tazHero.position.x - (rightStopaHero.position.x - prevRightStopaVec.x), tazHero.position.y - (rightStopaHero.position.y - prevRightStopaVec.y), tazHero.position.z);
 					} else {
-						tazHero.position = new Vector3 (tazHero.position.x - (rightFingerTransform.position.x - rpevRightFingerVec.x), tazHero.position.y - (rightFingerTransform.position.y - rpevRightFingerVec.y), tazHero.position.z);
+						tazHero.position = new Vector3 (tazHero.position.x - (rightFingerTransform.position.x - prevRightFingerVec.x), tazHero.position.y - (rightFingerTransform.position.y - prevRightFingerVec.y), tazHero.position.z);
 					}
 				}
 				
@@ -352,15 +352,15 @@ public class flipController : MonoBehaviour {
 		if (jump) {
 			if (!xzDir) {
 				if (!currentFlipOptions.isHandStay) {
-					tazHero.position = new Vector3(tazHero.position.x, tazHero.position.y - (rightStopaHero.position.y - rpevRightStopaVec.y), tazHero.position.z - (rightStopaHero.position.z - rpevRightStopaVec.z));
+					tazHero.position = new Vector3(tazHero.position.x, tazHero.position.y - (rightStopaHero.position.y - prevRightStopaVec.y), tazHero.position.z - (rightStopaHero.position.z - prevRightStopaVec.z));
 				} else {
-					tazHero.position = new Vector3(tazHero.position.x, tazHero.position.y - (rightFingerTransform.position.y - rpevRightFingerVec.y), tazHero.position.z - (rightFingerTransform.position.z - rpevRightFingerVec.z));
+					tazHero.position = new Vector3(tazHero.position.x, tazHero.position.y - (rightFingerTransform.position.y - prevRightFingerVec.y), tazHero.position.z - (rightFingerTransform.position.z - prevRightFingerVec.z));
 				}
 			} else {
 				if (!currentFlipOptions.isHandStay) {
-					tazHero.position = new Vector3(tazHero.position.x - (rightStopaHero.position.x - rpevRightStopaVec.x), tazHero.position.y - (rightStopaHero.position.y - rpevRightStopaVec.y), tazHero.position.z);
+					tazHero.position = new Vector3(tazHero.position.x - (rightStopaHero.position.x - prevRightStopaVec.x), tazHero.position.y - (rightStopaHero.position.y - prevRightStopaVec.y), tazHero.position.z);
 				} else {
-					tazHero.position = new Vector3(tazHero.position.x - (rightFingerTransform.position.x - rpevRightFingerVec.x), tazHero.position.y - (rightFingerTransform.position.y - rpevRightFingerVec.y), tazHero.position.z);
+					tazHero.position = new Vector3(tazHero.position.x - (rightFingerTransform.position.x - prevRightFingerVec.x), tazHero.position.y - (rightFingerTransform.position.y - prevRightFingerVec.y), tazHero.position.z);
 				}
 			}
 
@@ -378,9 +378,9 @@ public class flipController : MonoBehaviour {
 				tazHero.rotation = Quaternion.Lerp(tazHero.rotation, basicQuartion, 3f * Time.deltaTime);
 				
 				if (!xzDir) {
-					tazHero.position = new Vector3(tazHero.position.x, tazHero.position.y - (rightStopaHero.position.y - rpevRightStopaVec.y), tazHero.position.z - (rightStopaHero.position.z - rpevRightStopaVec.z));
+					tazHero.position = new Vector3(tazHero.position.x, tazHero.position.y - (rightStopaHero.position.y - prevRightStopaVec.y), tazHero.position.z - (rightStopaHero.position.z - prevRightStopaVec.z));
 				} else {
-					tazHero.position = new Vector3(tazHero.position.x - (rightStopaHero.position.x - rpevRightStopaVec.x), tazHero.position.y - (rightStopaHero.position.y - rpevRightStopaVec.y), tazHero.position.z);
+					tazHero.position = new Vector3(tazHero.position.x - (rightStopaHero.position.x - prevRightStopaVec.x), tazHero.position.y - (rightStopaHero.position.y - prevRightStopaVec.y), tazHero.position.z);
 				}
 			} else {
 				onFinal = false;
@@ -660,7 +660,7 @@ public class flipController : MonoBehaviour {
 
 		        // The finger position is only sampled here. The foot reference is taken in Start
 		        // and again in successLanding.
-		        rpevRightFingerVec = rightFingerTransform.position;
+		        prevRightFingerVec = rightFingerTransform.position;
 		        jumpPos = true;
 			}
 			
@@ -822,7 +822,7 @@ public class flipController : MonoBehaviour {
 		// The foot's reference height is pinned a little above the landing target. The onFinal
 		// correction in Update then keeps pulling the foot down toward that height while the body
 		// rotates back to basicQuartion.
-		rpevRightStopaVec = new Vector3(rightStopaHero.position.x, targetOnGandY+0.07f, rightStopaHero.position.z);
+		prevRightStopaVec = new Vector3(rightStopaHero.position.x, targetOnGandY+0.07f, rightStopaHero.position.z);
 
 		onFinal = true;
 		
