@@ -72,7 +72,7 @@ public class flipController : MonoBehaviour {
 	float twistAngle;
 	bool inTwist;
 
-	bool siddownAnim;
+	bool sitDownAnim;
 	bool standUpAnim;
 
 	bool addForceFront;
@@ -300,8 +300,8 @@ public class flipController : MonoBehaviour {
 		hairMeshRenderer.enabled   = true;
 	}
 
-	void setSidwondAnim() {
-		siddownAnim = false;
+	void setSitDownAnim() {
+		sitDownAnim = false;
 	}
 
 	void setStandUpAnim() {
@@ -317,7 +317,7 @@ public class flipController : MonoBehaviour {
 
 		// анимация подготовки к прыжку
 		if (jumpPos) {
-			if (siddownAnim) {
+			if (sitDownAnim) {
 				if (!xzDir) {
 					if (!currentFlipOptions.isHandStay) {
 						// Moves the pelvis by the opposite of how far the foot moved since
@@ -337,7 +337,7 @@ public class flipController : MonoBehaviour {
 				}
 				
 				// A hand stand moves straight to rotatePos during the sit-down window. The other
-				// modes wait until setSidwondAnim clears siddownAnim.
+				// modes wait until setSitDownAnim clears sitDownAnim.
 				if (currentFlipOptions.isHandStay) {
 					rotatePos = true;
 					jumpPos = false;
@@ -655,8 +655,8 @@ public class flipController : MonoBehaviour {
 					heroAnimator.SetBool("prepareJumpWithHands", true);
 				}
 		        
-				siddownAnim = true;
-		        Invoke("setSidwondAnim" ,0.65f);
+				sitDownAnim = true;
+		        Invoke("setSitDownAnim" ,0.65f);
 
 		        // The finger position is only sampled here. The foot reference is taken in Start
 		        // and again in successLanding.
