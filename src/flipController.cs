@@ -827,9 +827,9 @@ public class flipController : MonoBehaviour {
 		onFinal = true;
 		
 		// интервал высоты прыжка для ноудов
-		float splitValue = float.Parse((Mathf.Abs(startHeightPosition - rightStopaHero.position.y)/2).ToString("0.0"));
+		float flipHeight = float.Parse((Mathf.Abs(startHeightPosition - rightStopaHero.position.y)/2).ToString("0.0"));
 
-		levelManagerScript.notificFlipInfo(angleFlip, splitValue);
+		levelManagerScript.notificFlipInfo(angleFlip, flipHeight);
 		
 		// A successful landing counts as a jump only. ragdollOn counts a jump and a fall, so the
 		// falls count is never larger than the jumps count.
