@@ -1372,77 +1372,77 @@ public class levelManager : MonoBehaviour {
 	/// <summary>
 	/// Advances the first trick to the next unlocked trick, in the order basicGroup, blansh, open,
 	/// pike, twist, wrapping from twist back to basicGroup. The trick currently chosen as the
-	/// second trick is skipped. If none of the four others is unlocked, five steps bring m back to
-	/// its starting value, so the first trick stays the same.
+	/// second trick is skipped. If none of the four others is unlocked, five steps bring
+	/// firstTrickIndex back to its starting value, so the first trick stays the same.
 	/// </summary>
 	public void swapFirstTrick()
 	{
 
-		byte m = 0;
+		byte firstTrickIndex = 0;
 
 		switch(currentFlipOptions.firstTrick)
 		{
 		case "basicGroup":
-			m = 0;
+			firstTrickIndex = 0;
 			break;
 		case "blansh":
-			m = 1;
+			firstTrickIndex = 1;
 			break;
 		case "open":
-			m = 2;
+			firstTrickIndex = 2;
 			break;
 		case "pike":
-			m = 3;
+			firstTrickIndex = 3;
 			break;
 		case "twist":
-			m = 4;
+			firstTrickIndex = 4;
 			break;
 		case "none":
-			m = 5;
+			firstTrickIndex = 5;
 			break;
 		}
 
-		byte p = 0;
+		byte twoTrickIndex = 0;
 		
 		switch(currentFlipOptions.twoTrick)
 		{
 		case "basicGroup":
-			p = 0;
+			twoTrickIndex = 0;
 			break;
 		case "blansh":
-			p = 1;
+			twoTrickIndex = 1;
 			break;
 		case "open":
-			p = 2;
+			twoTrickIndex = 2;
 			break;
 		case "pike":
-			p = 3;
+			twoTrickIndex = 3;
 			break;
 		case "twist":
-			p = 4;
+			twoTrickIndex = 4;
 			break;
 		case "none":
-			p = 5;
+			twoTrickIndex = 5;
 			break;
 		}
 
 		for (byte i = 0; i < 5; i++)
 		{
 			// The index stays within 0..4, so the first trick can never become "none".
-			if(m < 4)
+			if(firstTrickIndex < 4)
 			{
-				m++;
+				firstTrickIndex++;
 
 			}
 			else
 			{
-				m = 0;
+				firstTrickIndex = 0;
 			}
 
 
-			if(m != p)
+			if(firstTrickIndex != twoTrickIndex)
 			{
-				if(globalManager.localPlayerStats.heroSkills.trick[m].unlocked)
+				if(globalManager.localPlayerStats.heroSkills.trick[firstTrickIndex].unlocked)
 				{
 					break;
 				}
@@ -1450,7 +1450,7 @@ public class levelManager : MonoBehaviour {
 	
 		}
 
-		switch(m)
+		switch(firstTrickIndex)
 		{
 		case 0:
 			currentFlipOptions.firstTrick = "basicGroup";
@@ -1476,8 +1476,8 @@ public class levelManager : MonoBehaviour {
 			frameCaptureManager.frameCaptureManagerLocal.savedFlipOptions.firstTrick = currentFlipOptions.firstTrick;
 		}
 
-		// spriteFlip[0] is the "none" icon, so trick index m uses sprite m + 1.
-		gamebuttonObjects[4].sprite = spriteFlip[m + 1];
+		// spriteFlip[0] is the "none" icon, so each trick index uses the sprite one above it.
+		gamebuttonObjects[4].sprite = spriteFlip[firstTrickIndex + 1];
 
 
 	}
@@ -1489,51 +1489,51 @@ public class levelManager : MonoBehaviour {
 	public void swapTwoTrick()
 	{
 		
-		byte m = 0;
+		byte firstTrickIndex = 0;
 		
 		switch(currentFlipOptions.firstTrick)
 		{
 		case "basicGroup":
-			m = 0;
+			firstTrickIndex = 0;
 			break;
 		case "blansh":
-			m = 1;
+			firstTrickIndex = 1;
 			break;
 		case "open":
-			m = 2;
+			firstTrickIndex = 2;
 			break;
 		case "pike":
-			m = 3;
+			firstTrickIndex = 3;
 			break;
 		case "twist":
-			m = 4;
+			firstTrickIndex = 4;
 			break;
 		case "none":
-			m = 5;
+			firstTrickIndex = 5;
 			break;
 		}
 		
-		byte p = 0;
+		byte twoTrickIndex = 0;
 		
 		switch(currentFlipOptions.twoTrick)
 		{
 		case "basicGroup":
-			p = 0;
+			twoTrickIndex = 0;
 			break;
 		case "blansh":
-			p = 1;
+			twoTrickIndex = 1;
 			break;
 		case "open":
-			p = 2;
+			twoTrickIndex = 2;
 			break;
 		case "pike":
-			p = 3;
+			twoTrickIndex = 3;
 			break;
 		case "twist":
-			p = 4;
+			twoTrickIndex = 4;
 			break;
 		case "none":
-			p = 5;
+			twoTrickIndex = 5;
 			break;
 		}
 		
@@ -1541,28 +1541,28 @@ public class levelManager : MonoBehaviour {
 		{
 			
 
-			if(p < 5)
+			if(twoTrickIndex < 5)
 			{
-				p++;
+				twoTrickIndex++;
 				// This step from 3 straight to 5 is the skip that keeps twist out of the second
 				// trick.
-				if(p == 4)
+				if(twoTrickIndex == 4)
 				{
-					p++;
+					twoTrickIndex++;
 				}
 			}
 			else
 			{
-				p = 0;
+				twoTrickIndex = 0;
 			}
 
 			// Reaching index 5 ("none") always stops the search, since "none" needs no unlock.
 			// Because of this, the loop never runs all six steps without a result.
-			if(p != 5)
+			if(twoTrickIndex != 5)
 			{
-				if(m != p)
+				if(firstTrickIndex != twoTrickIndex)
 				{
-					if(globalManager.localPlayerStats.heroSkills.trick[p].unlocked)
+					if(globalManager.localPlayerStats.heroSkills.trick[twoTrickIndex].unlocked)
 					{
 						break;				
 					}
@@ -1574,7 +1574,7 @@ public class levelManager : MonoBehaviour {
 			}
 		}
 		
-		switch(p)
+		switch(twoTrickIndex)
 		{
 		case 0:
 			currentFlipOptions.twoTrick = "basicGroup";
@@ -1603,11 +1603,11 @@ public class levelManager : MonoBehaviour {
 			frameCaptureManager.frameCaptureManagerLocal.savedFlipOptions.twoTrick = currentFlipOptions.twoTrick;
 		}
 
-		if(p < 5)
+		if(twoTrickIndex < 5)
 		{
-			// Index 5 ("none") maps to spriteFlip[0]; the other indices use p + 1, the same layout
-			// as swapFirstTrick.
-			gamebuttonObjects[5].sprite = spriteFlip[p + 1];
+			// Index 5 ("none") maps to spriteFlip[0]; the other indices use the sprite one above
+			// them, the same layout as swapFirstTrick.
+			gamebuttonObjects[5].sprite = spriteFlip[twoTrickIndex + 1];
 		}
 		else
 		{
