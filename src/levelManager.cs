@@ -1930,13 +1930,12 @@ public class levelManager : MonoBehaviour {
 	/// </summary>
 	public float calculateCombo(float points)
 	{
-		float localPoints = points;
 		if(combo > 0)
 		{
-			localPoints *= 1f + combo/10f;
+			points *= 1f + combo/10f;
 		}
 
-		return Mathf.Floor(localPoints);
+		return Mathf.Floor(points);
 	}
 
 	void comboNotification()
