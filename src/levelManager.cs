@@ -40,8 +40,7 @@ public class levelManager : MonoBehaviour {
 	public SkinnedMeshRenderer[] bottoms = new SkinnedMeshRenderer[3];
 	public SkinnedMeshRenderer[] foots = new SkinnedMeshRenderer[3];
 
-	public flipOptions currentFlipOptions
-		;
+	public flipOptions currentFlipOptions;
 	public Image[] gamebuttonObjects = new Image[6];
 	public Sprite[] spriteSideJump = new Sprite[4];
 	public Sprite[] spriteSideFlip = new Sprite[2];
