@@ -315,9 +315,7 @@ public class globalManager : MonoBehaviour {
 
 			case "normal":
 				Screen.SetResolution (settings.screenResolutionSizeDefault.width, settings.screenResolutionSizeDefault.height, true); 
-				// normal keeps the base speed times the user factor.
-				cameraRotateSpeed = settings.defaultCameraSpeed * settings.cameraRotationSpeedFactor;
-
+				// normal keeps the speed set above.
 				break;
 
 			case "low":
